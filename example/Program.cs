@@ -1,9 +1,9 @@
-// Does the engine's part: creates the components and delivers Start and OnClick to them.
+// Does the engine's part: creates the components and delivers OnEnable and OnClick to them.
 class Program
 {
     static void Main()
     {
-        new HTTP().SendMessage("Start");
+        new HTTP().SendMessage("OnEnable");
         new PSNLoginWindowScript().SendMessage("OnClick");
     }
 }

@@ -19,7 +19,7 @@ internal class HTTP : MonoBehaviour
 {
     protected static HTTP instance = null;
 
-    void Start()
+    void OnEnable()
     {
         // A second instance only logs an error and stays unregistered, so requests keep running on
         // the first one.
@@ -58,7 +58,7 @@ internal class HTTP : MonoBehaviour
     }
 
     /// <summary>
-    /// Calling before Start has run, or after OnDisable, leaves instance null and throws.
+    /// Calling before OnEnable has run, or after OnDisable, leaves instance null and throws.
     /// </summary>
     public static void GET(string url, OnHTTPSuccessDelegate successCallback = null, OnHTTPErrorDelegate errorCallback = null, object userData = null)
     {
@@ -169,10 +169,13 @@ internal class HTTP : MonoBehaviour
 
     /// <summary>
     /// Clearing here stops later calls from starting coroutines on a disabled object, but they then
-    /// fail on the null instance.
+    /// fail on the null instance until it is enabled again; a duplicate leaves it set.
     /// </summary>
     public void OnDisable()
     {
-        instance = null;
+        if (instance == this)
+        {
+            instance = null;
+        }
     }
 };

@@ -44,7 +44,7 @@ public class HTTPTests : IDisposable
                 context.Response.Close();
             }
         });
-        http.SendMessage("Start");
+        http.SendMessage("OnEnable");
     }
 
     public void Dispose()
@@ -90,8 +90,12 @@ public class HTTPTests : IDisposable
     [Fact]
     public void GetThrowsAfterOnDisable()
     {
+        new HTTP().OnDisable();
+        HTTP.GET(url);
         http.OnDisable();
         Assert.Throws<NullReferenceException>(() => HTTP.GET(url));
+        http.SendMessage("OnEnable");
+        HTTP.GET(url);
     }
 
     [Fact]

@@ -24,7 +24,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Calls the method of that name, private ones too, as the engine delivers Start and OnClick.
+        /// Calls the method of that name, private ones too, as the engine delivers OnEnable and OnClick.
         /// </summary>
         public void SendMessage(string methodName)
         {
